@@ -92,6 +92,21 @@ public static class Scenes
         {
             fill(v);
         }
+        // Parts that show and hide with the part they sit on.
+        for (int i = 1; i <= 6; i++)
+        {
+            nest(game, "m_animaNum" + i, "m_animabg" + i);
+            nest(game, "m_animafg" + i, "m_animabg" + i);
+        }
+        for (int i = 1; i <= 2; i++)
+        {
+            nest(game, "m_adLogo" + i, "m_btnTool" + i);
+            nest(game, "m_toolNumbg" + i, "m_btnTool" + i);
+            nest(game, "m_toolNumtxt" + i, "m_toolNumbg" + i);
+        }
+        nest(game, "m_nowLvTxt", "m_lvBg");
+        nest(game, "m_rEndTImeTxt", "m_rEndImg");
+        nest(game, "m_timeSp", "m_timeBg");
         game.m_touchTipsL.gameObject.SetActive(false);
         game.m_touchTipsR.gameObject.SetActive(false);
         game.m_rEndImg.gameObject.SetActive(false);
@@ -119,6 +134,12 @@ public static class Scenes
         GameObject go = new GameObject(name);
         go.transform.SetParent(parent);
         return go;
+    }
+
+    private static void nest(MonoBehaviour v, string child, string parent)
+    {
+        Component part = (Component)v.GetType().GetField(child).GetValue(v);
+        part.transform.SetParent(((Component)v.GetType().GetField(parent).GetValue(v)).transform);
     }
 
     private static readonly MethodInfo m_addComponent = typeof(GameObject).GetMethod("AddComponent");

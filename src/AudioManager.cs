@@ -5,10 +5,23 @@ using UnityEngine;
 /// </summary>
 public static class AudioManager
 {
-    public static bool m_isStop;
+    private static bool m_stop;
     private static AudioSource m_bgm;
     private static AudioSource m_effect;
     private static float m_volume = 1;
+
+    public static bool m_isStop
+    {
+        get { return m_stop; }
+        set
+        {
+            m_stop = value;
+            if (m_stop)
+            {
+                StopBGM();
+            }
+        }
+    }
 
     private static AudioSource getSource(ref AudioSource source, string name)
     {
@@ -21,7 +34,7 @@ public static class AudioManager
 
     public static void PlayBGM(string name)
     {
-        if (m_isStop)
+        if (m_stop)
         {
             return;
         }
@@ -54,7 +67,7 @@ public static class AudioManager
 
     public static void PlayEffectAudio(string name, bool isLoop = false, bool isStop = false)
     {
-        if (m_isStop)
+        if (m_stop)
         {
             return;
         }

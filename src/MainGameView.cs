@@ -797,8 +797,9 @@ public class MainGameView : MonoBehaviour
             }
 
         }
-        // n is the number of slots in use. initAni uses it to centre the icons.
-        initAni(n);
+        // n is the number of slots in use; at most five of them get a target and an icon. initAni
+        // uses that count to centre the icons.
+        initAni(n > 5 ? 5 : n);
     }
 
     public void breakTrap(int ind)

@@ -49,6 +49,19 @@ public static class Game
         return menu.m_MainGameView;
     }
 
+    // A typed command of the start.
+    public static void cmd(string line)
+    {
+        Assert.Null(Program.run(line.Split(' ')));
+    }
+
+    // The music playing, or null.
+    public static string music()
+    {
+        AudioSource bgm = Host.Find<AudioSource>().Find(a => a.loop);
+        return bgm != null && bgm.isPlaying ? bgm.clip.name : null;
+    }
+
     // What the Android side printed while the action ran.
     public static string android(Action action)
     {

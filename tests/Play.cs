@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Steps of play, as a player gives them to the start.
+/// </summary>
+public static class Play
+{
+    public static Text[] labels(MainGameView game)
+    {
+        return new[] { game.m_animaNum1, game.m_animaNum2, game.m_animaNum3, game.m_animaNum4, game.m_animaNum5, game.m_animaNum6 };
+    }
+
+    // The number of the first live block that matches, for `hit`.
+    public static int find(System.Predicate<TrapView> match)
+    {
+        return Program.liveBlocks().FindIndex(match);
+    }
+
+    // The touching blocks of one colour that a break of this block reaches.
+    public static List<TrapView> chain(TrapView block)
+    {
+        List<TrapView> found = new List<TrapView> { block };
+        for (int i = 0; i < found.Count; i++)
+        {
+            foreach (TrapView next in found[i].m_list)
+            {
+                if (next != null && next.getColor() == block.getColor() && !found.Contains(next))
+                {
+                    found.Add(next);
+                }
+            }
+        }
+        return found;
+    }
+
+    // Fires the loaded ball and lands it on live block n.
+    public static void shootAt(int n)
+    {
+        Game.cmd("tap 360 640");
+        Game.cmd("hit " + n);
+    }
+
+    // Starts a level and meets every target: one hit of the ball's colour, then the breaks that
+    // the blocks report.
+    public static MainGameView winLevel(MainMenuView menu)
+    {
+        Game.cmd("click MainMenuView.clickStartMissGame");
+        Host.Run(1);
+        MainGameView game = menu.m_MainGameView;
+        shootAt(find(b => b.getColor() == game.m_ballInd));
+        Text[] texts = labels(game);
+        for (int colour = 0; colour < 6; colour++)
+        {
+            if (texts[colour].gameObject.activeInHierarchy)
+            {
+                string[] count = texts[colour].text.Split('/');
+                for (int i = int.Parse(count[0]); i < int.Parse(count[1]); i++)
+                {
+                    game.breakTrap(colour);
+                }
+            }
+        }
+        return game;
+    }
+}
