@@ -66,6 +66,7 @@ public class WinView : MonoBehaviour
         {
             Util.Singleton<GameManager>.Instance.m_UserInfo.m_skinInfos[4] = 1;
         }
+        Util.Singleton<GameManager>.Instance.OnPause();
 
         ControlsBase<AndroidControl>.Instance.CallAndroidUseToolsFunc("SetUserLv", "" + Util.Singleton<GameManager>.Instance.m_UserInfo.m_missInd);
 

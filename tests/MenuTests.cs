@@ -134,7 +134,8 @@ public class MenuTests
         Scenes.start();
         Host.Run(6);
         MainMenuView menu = MainMenuView.m_this;
-        MainGameView game = Play.winLevel(menu);
+        Play.winLevel(menu);
+        Host.Run(2.1f);
         Game.cmd("click WinView.clickNext");
         Assert.True(menu.m_skipView.gameObject.activeSelf);
 

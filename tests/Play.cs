@@ -42,13 +42,17 @@ public static class Play
         Game.cmd("hit " + n);
     }
 
-    // Starts a level and meets every target: one hit of the ball's colour, then the breaks that
-    // the blocks report.
     public static MainGameView winLevel(MainMenuView menu)
     {
         Game.cmd("click MainMenuView.clickStartMissGame");
+        return win(menu.m_MainGameView);
+    }
+
+    // Meets every target of the level just started: one hit of the ball's colour, then the breaks
+    // that the blocks report.
+    public static MainGameView win(MainGameView game)
+    {
         Host.Run(1);
-        MainGameView game = menu.m_MainGameView;
         shootAt(find(b => b.getColor() == game.m_ballInd));
         Text[] texts = labels(game);
         for (int colour = 0; colour < 6; colour++)
@@ -61,6 +65,18 @@ public static class Play
                     game.breakTrap(colour);
                 }
             }
+        }
+        return game;
+    }
+
+    // Fires every ball of the level just started.
+    public static MainGameView fail(MainGameView game)
+    {
+        Host.Run(1);
+        while (game.getBallObj() != null)
+        {
+            Game.cmd("tap 360 640");
+            Host.Run(0.35f);
         }
         return game;
     }

@@ -251,25 +251,26 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
-        static Tweener move(Transform target, float duration, Func<Vector3, Vector3> end)
+        // Moves one axis of the local position and leaves the others to other tweens.
+        static Tweener move(Transform target, float duration, float endValue, Func<Vector3, float> get, Func<Vector3, float, Vector3> set)
         {
-            Vector3 from = Vector3.zero;
-            return new Tweener(target, duration, () => from = target.localPosition, t => target.localPosition = Vector3.Lerp(from, end(from), t));
+            float from = 0;
+            return new Tweener(target, duration, () => from = get(target.localPosition), t => target.localPosition = set(target.localPosition, from + (endValue - from) * t));
         }
 
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
         {
-            return move(target, duration, p => new Vector3(endValue, p.y, p.z));
+            return move(target, duration, endValue, p => p.x, (p, v) => new Vector3(v, p.y, p.z));
         }
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
         {
-            return move(target, duration, p => new Vector3(p.x, endValue, p.z));
+            return move(target, duration, endValue, p => p.y, (p, v) => new Vector3(p.x, v, p.z));
         }
 
         public static Tweener DOLocalMoveZ(this Transform target, float endValue, float duration)
         {
-            return move(target, duration, p => new Vector3(p.x, p.y, endValue));
+            return move(target, duration, endValue, p => p.z, (p, v) => new Vector3(p.x, p.y, v));
         }
 
         // Each angle takes the shorter way round.
