@@ -122,11 +122,11 @@ public static class Program
         foreach (MonoBehaviour view in Scenes.m_views.Values.Where(v => v != null && v.gameObject.activeInHierarchy))
         {
             sb.Append("[" + view.GetType().Name + "]");
-            foreach (Transform child in view.transform.GetComponentsInChildren<Transform>().Skip(1))
+            foreach (Transform part in view.transform.GetComponentsInChildren<Transform>().Skip(1))
             {
-                if (child.parent == view.transform && child.GetComponent<Text>() == null && !Scenes.m_views.ContainsValue(child.GetComponent<MonoBehaviour>()))
+                if (part.GetComponent<Text>() == null && !Scenes.m_views.ContainsValue(part.GetComponent<MonoBehaviour>()))
                 {
-                    sb.Append(" " + child.name);
+                    sb.Append(" " + part.name);
                 }
             }
             sb.AppendLine();
@@ -153,9 +153,10 @@ public static class Program
         sb.AppendLine("camera y " + game.m_Camera.transform.localPosition.y.ToString("0.##") + ", rig turned " + game.m_cameraBg.localEulerAngles.y.ToString("0.#")
             + ", skybox " + RenderSettings.skybox + ", music " + (music != null && music.isPlaying ? music.clip.name : "off") + ", time x" + Time.timeScale);
         List<string> balls = new List<string>();
-        foreach (BallView ball in game.m_ballBg.GetComponentsInChildren<BallView>())
+        GameObject loaded = game.getBallObj();
+        foreach (BallView ball in game.m_ballBg.GetComponentsInChildren<BallView>().OrderBy(b => b.transform.parent.gameObject != loaded))
         {
-            balls.Add(describe(ball));
+            balls.Add((ball.transform.parent.gameObject == loaded ? "loaded " : "next ") + describe(ball));
         }
         foreach (BallView ball in game.m_ballRunBg.GetComponentsInChildren<BallView>())
         {
