@@ -39,6 +39,9 @@ public class GameManager : Util.Singleton<GameManager>
         MainMenuView.m_this.m_MainGameView.initGameView();
     }
 
+    /// <summary>
+    /// A level gives 20 balls.
+    /// </summary>
     public void startGame()
     {
         m_ballNum = 20;
