@@ -30,7 +30,14 @@ public static class Program
                 continue;
             }
             Console.WriteLine("> " + line.Trim());
-            Console.WriteLine(run(line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries)) ?? screen());
+            try
+            {
+                Console.WriteLine(run(line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries)) ?? screen());
+            }
+            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
+            {
+                Console.WriteLine(run(new[] { "help" }));
+            }
         }
     }
 
@@ -84,7 +91,7 @@ public static class Program
                 // The physics engine's part: the ball lands on the block.
                 ball.transform.parent.position = blocks[n].transform.position;
                 break;
-            case "key":
+            case "key" when words.Length > 1 && words[1] == "escape":
                 Host.PressKey(KeyCode.Escape);
                 break;
             case "wait":
