@@ -81,15 +81,27 @@ public static class Program
                 game.onTouchExit();
                 break;
             case "hit":
+            case "fall":
                 List<TrapView> blocks = liveBlocks();
                 BallView ball = game == null ? null : game.m_ballRunBg.GetComponentsInChildren<BallView>().LastOrDefault();
                 int n = int.Parse(words[1]);
-                if (ball == null || n < 0 || n >= blocks.Count)
+                if (words[0] == "hit" && ball == null)
                 {
-                    return ball == null ? "no ball in flight" : "no live block " + n;
+                    return "no ball in flight";
                 }
-                // The physics engine's part: the ball lands on the block.
-                ball.transform.parent.position = blocks[n].transform.position;
+                if (n < 0 || n >= blocks.Count)
+                {
+                    return "no live block " + n;
+                }
+                // The physics engine's part: the ball lands on the block, or the block on the ground.
+                if (words[0] == "hit")
+                {
+                    ball.transform.parent.position = blocks[n].transform.position;
+                }
+                else
+                {
+                    blocks[n].transform.position = Host.Find<PlantView>()[0].transform.position;
+                }
                 break;
             case "key" when words.Length > 1 && words[1] == "escape":
                 Host.PressKey(KeyCode.Escape);
@@ -98,14 +110,14 @@ public static class Program
                 Host.Run(float.Parse(words[1]));
                 return null;
             default:
-                return "commands: click VIEW.METHOD [N], tap X Y, drag DX, hit N, key escape, wait S, quit";
+                return "commands: click VIEW.METHOD [N], tap X Y, drag DX, hit N, fall N, key escape, wait S, quit";
         }
         Host.Frame();
         return null;
     }
 
     /// <summary>
-    /// The live blocks of the tower, numbered as `hit` takes them.
+    /// The live blocks of the tower, numbered as `hit` and `fall` take them.
     /// </summary>
     public static List<TrapView> liveBlocks()
     {

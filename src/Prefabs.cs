@@ -84,6 +84,7 @@ public static class Prefabs
             block.AddComponent<Rigidbody>().isKinematic = true;
             addTrigger(block, BLOCK, BLOCK);
             GameObject fw = makeChild("fw", block.transform);
+            fw.transform.localPosition = Vector3.zero;
             fw.tag = "wallfw";
             fw.AddComponent<TrapViewfw>().m_TrapView = block.GetComponent<TrapView>();
             addTrigger(fw, BLOCK_FW, BLOCK_FW);

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -142,16 +141,17 @@ public class MenuTests
         string android = Game.android(() => Game.cmd("click MainMenuView.skipMarket"));
         Assert.Contains("skipMarket()", android);
         Assert.True(new GameManager().m_UserInfo.m_isClickSkip);
+        Game.cmd("click SkipView.clickClose");
+        Assert.False(menu.m_skipView.gameObject.activeSelf);
     }
 
     [Fact]
     public void theGroundRemovesAFallenBlockAndCountsIt()
     {
         MainGameView game = Game.play();
-        List<TrapView> blocks = Program.liveBlocks();
-        TrapView block = blocks.Find(b => b.getColor() == 0);
-        block.transform.position = Host.Find<PlantView>()[0].transform.position;
-        Host.Frame();
+        int n = Play.find(b => b.getColor() == 0);
+        TrapView block = Program.liveBlocks()[n];
+        Game.cmd("fall " + n);
         Assert.True(block == null);
         Assert.Equal("1/" + AppConst.m_MissData[1].m_aniNums1, game.m_animaNum1.text);
     }

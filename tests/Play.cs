@@ -18,21 +18,29 @@ public static class Play
         return Program.liveBlocks().FindIndex(match);
     }
 
-    // The touching blocks of one colour that a break of this block reaches.
+    // The touching blocks of one colour that a break of this block reaches, from their places in
+    // the floor's ring: neighbours stand 30 degrees apart.
     public static List<TrapView> chain(TrapView block)
     {
         List<TrapView> found = new List<TrapView> { block };
         for (int i = 0; i < found.Count; i++)
         {
-            foreach (TrapView next in found[i].m_list)
+            foreach (TrapView next in Program.liveBlocks())
             {
-                if (next != null && next.getColor() == block.getColor() && !found.Contains(next))
+                double apart = System.Math.IEEERemainder(place(next) - place(found[i]), 360);
+                if (next.transform.parent == block.transform.parent && System.Math.Abs(System.Math.Abs(apart) - 30) < 1
+                    && next.getColor() == block.getColor() && !found.Contains(next))
                 {
                     found.Add(next);
                 }
             }
         }
         return found;
+    }
+
+    private static double place(TrapView block)
+    {
+        return System.Math.Atan2(block.transform.localPosition.z, block.transform.localPosition.x) * 180 / System.Math.PI;
     }
 
     // Fires the loaded ball and lands it on live block n.

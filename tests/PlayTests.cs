@@ -94,12 +94,15 @@ public class PlayTests
     {
         MainGameView game = Game.play();
         int colour = game.m_ballInd;
-        int n = Play.find(b => b.getColor() == colour);
+        // A hit in a run of two or more, on a floor that also holds a block of that colour apart from it.
+        int n = Play.find(b => b.getColor() == colour && Play.chain(b).Count > 1
+            && Program.liveBlocks().Any(o => o.transform.parent == b.transform.parent && o.getColor() == colour && !Play.chain(b).Contains(o)));
         List<TrapView> chain = Play.chain(Program.liveBlocks()[n]);
-        Assert.True(chain.Count > 1);
+        TrapView apart = Program.liveBlocks().First(o => o.transform.parent == chain[0].transform.parent && o.getColor() == colour && !chain.Contains(o));
         string android = Game.android(() => Play.shootAt(n));
 
         Assert.All(chain, b => Assert.True(b.m_isDel));
+        Assert.False(apart.m_isDel);
         Assert.Equal(chain.Count, android.Split("playShock(50)").Length - 1);
         Text label = Play.labels(game)[colour];
         Assert.StartsWith(chain.Count + "/", label.text);
