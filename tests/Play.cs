@@ -23,9 +23,10 @@ public static class Play
     public static List<TrapView> chain(TrapView block)
     {
         List<TrapView> found = new List<TrapView> { block };
+        List<TrapView> live = Program.liveBlocks();
         for (int i = 0; i < found.Count; i++)
         {
-            foreach (TrapView next in Program.liveBlocks())
+            foreach (TrapView next in live)
             {
                 double apart = System.Math.IEEERemainder(place(next) - place(found[i]), 360);
                 if (next.transform.parent == block.transform.parent && System.Math.Abs(System.Math.Abs(apart) - 30) < 1

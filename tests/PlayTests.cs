@@ -95,10 +95,10 @@ public class PlayTests
         MainGameView game = Game.play();
         int colour = game.m_ballInd;
         // A hit in a run of two or more, on a floor that also holds a block of that colour apart from it.
-        int n = Play.find(b => b.getColor() == colour && Play.chain(b).Count > 1
-            && Program.liveBlocks().Any(o => o.transform.parent == b.transform.parent && o.getColor() == colour && !Play.chain(b).Contains(o)));
+        System.Func<List<TrapView>, TrapView> apartFrom = run => Program.liveBlocks().FirstOrDefault(o => o.transform.parent == run[0].transform.parent && o.getColor() == colour && !run.Contains(o));
+        int n = Play.find(b => b.getColor() == colour && Play.chain(b).Count > 1 && apartFrom(Play.chain(b)) != null);
         List<TrapView> chain = Play.chain(Program.liveBlocks()[n]);
-        TrapView apart = Program.liveBlocks().First(o => o.transform.parent == chain[0].transform.parent && o.getColor() == colour && !chain.Contains(o));
+        TrapView apart = apartFrom(chain);
         string android = Game.android(() => Play.shootAt(n));
 
         Assert.All(chain, b => Assert.True(b.m_isDel));
