@@ -38,9 +38,8 @@ public class FailView : MonoBehaviour {
         Invoke("closeNo",5);
         AudioManager.PlayEffectAudio("lose", false);
 
-        // Random.value in [0, 1] times 2 truncates to 0 or 1, or to 2 when it returns exactly 1,
-        // which takes the else branch. The same m_ind is the tool granted by clickReward.
-        m_ind = (int)(Random.value*2);
+        // 0 or 1 with equal chance. The same m_ind is the tool granted by clickReward.
+        m_ind = Random.Range(0, 2);
         if(m_ind == 0)
         {
             m_rwIcon.sprite = ResourcesLoad.Load<Sprite>("Texture/Ui/Game/boom_ball");
@@ -76,7 +75,8 @@ public class FailView : MonoBehaviour {
 	{
         ControlsBase<AdControl>.Instance.ShowRwAd("5",()=>{
             ControlsBase<AndroidControl>.Instance.CallAndroidUseToolsFunc("UseTools","复活");
-			CancelInvoke("clickClose");
+			CancelInvoke("saveEnd");
+			CancelInvoke("closeNo");
 			this.gameObject.SetActive(false);
 			Singleton<GameManager>.Instance.reStartGame();
         },()=>{},()=>{});

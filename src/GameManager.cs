@@ -57,7 +57,7 @@ public class GameManager : Util.Singleton<GameManager>
 
     public int getColorInd()
     {
-        return m_colorInds[(int)(Random.value * m_colorInds.Count)];
+        return m_colorInds[Random.Range(0, m_colorInds.Count)];
     }
 
     public void removeColorInd(int ind)

@@ -235,17 +235,17 @@ public class MainGameView : MonoBehaviour
             m_FailView.gameObject.SetActive(false);
         }
 
-        // Pausing the old camera sequences stops the win spin and zoom from carrying into the new
+        // Killing the old camera sequences stops the win spin and zoom from carrying into the new
         // level.
         if (m_cameraEff1 != null)
         {
-            m_cameraEff1.Pause();
+            m_cameraEff1.Kill();
             m_cameraEff1 = null;
         }
 
         if (m_cameraEff2 != null)
         {
-            m_cameraEff2.Pause();
+            m_cameraEff2.Kill();
             m_cameraEff2 = null;
         }
 
@@ -562,7 +562,7 @@ public class MainGameView : MonoBehaviour
         }
         else
         {
-            int inds = (int)(UnityEngine.Random.value * AppConst.m_TrapInfo.Length);
+            int inds = UnityEngine.Random.Range(0, AppConst.m_TrapInfo.Length);
             perfabStr = AppConst.m_TrapInfo[inds].m_ptname;
             trapInd = (int)inds;
         }
@@ -823,7 +823,7 @@ public class MainGameView : MonoBehaviour
                 // stacking their scale tweens. Otherwise the label would drift away from scale 1.
                 if (m_animaNumSequence1 != null)
                 {
-                    m_animaNumSequence1.Pause();
+                    m_animaNumSequence1.Kill();
                     m_animaNum1.transform.DOPause();
                 }
 
@@ -846,7 +846,7 @@ public class MainGameView : MonoBehaviour
 
                 if (m_animaNumSequence2 != null)
                 {
-                    m_animaNumSequence2.Pause();
+                    m_animaNumSequence2.Kill();
                     m_animaNum2.transform.DOPause();
                 }
 
@@ -869,7 +869,7 @@ public class MainGameView : MonoBehaviour
 
                 if (m_animaNumSequence3 != null)
                 {
-                    m_animaNumSequence3.Pause();
+                    m_animaNumSequence3.Kill();
                     m_animaNum3.transform.DOPause();
                 }
 
@@ -892,7 +892,7 @@ public class MainGameView : MonoBehaviour
 
                 if (m_animaNumSequence4 != null)
                 {
-                    m_animaNumSequence4.Pause();
+                    m_animaNumSequence4.Kill();
                     m_animaNum4.transform.DOPause();
                 }
 
@@ -915,7 +915,7 @@ public class MainGameView : MonoBehaviour
 
                 if (m_animaNumSequence5 != null)
                 {
-                    m_animaNumSequence5.Pause();
+                    m_animaNumSequence5.Kill();
                     m_animaNum5.transform.DOPause();
                 }
 
@@ -938,7 +938,7 @@ public class MainGameView : MonoBehaviour
 
                 if (m_animaNumSequence6 != null)
                 {
-                    m_animaNumSequence6.Pause();
+                    m_animaNumSequence6.Kill();
                     m_animaNum6.transform.DOPause();
                 }
 
@@ -1008,6 +1008,10 @@ public class MainGameView : MonoBehaviour
     {
         // A free use is spent if one is left. Otherwise a rewarded ad is offered, and the bomb is
         // applied only when the ad finishes.
+        if (m_ballNow == null)
+        {
+            return;
+        }
         if (GameManager.Instance.AddTools(0, -1))
         {
             ControlsBase<AndroidControl>.Instance.CallAndroidUseToolsFunc("UseTools", "炸弹免费");
@@ -1041,6 +1045,10 @@ public class MainGameView : MonoBehaviour
     // 获取免费开启彩球次数
     public void clickColorTool()
     {
+        if (m_ballNow == null)
+        {
+            return;
+        }
         if (GameManager.Instance.AddTools(1, -1))
         {
             m_isConShoot = true;
@@ -1051,6 +1059,7 @@ public class MainGameView : MonoBehaviour
             Invoke("ReEndStop", 5);
             m_rEndImg.gameObject.SetActive(true);
             m_rEndImg.fillAmount = 1;
+            m_rEndImg.DOKill();
             m_rEndImg.DOFillAmount(0, 5).SetEase(Ease.Linear);
             // Only the loaded ball is changed here. addBall gives each later ball the same skin
             // while the mode lasts.
@@ -1069,6 +1078,7 @@ public class MainGameView : MonoBehaviour
                     Invoke("ReEndStop", 5);
                     m_rEndImg.gameObject.SetActive(true);
                     m_rEndImg.fillAmount = 1;
+                    m_rEndImg.DOKill();
                     m_rEndImg.DOFillAmount(0, 5).SetEase(Ease.Linear);
                     m_ballNow.GetComponentInChildren<BallView>().m_isColor = true;
                     m_ballNow.GetComponentInChildren<BallView>().changeSkin(1);
@@ -1303,7 +1313,7 @@ public class MainGameView : MonoBehaviour
 
         if (m_txtSeq != null)
         {
-            m_txtSeq.Pause();
+            m_txtSeq.Kill();
             m_missscoreTxt.transform.DOPause();
         }
 

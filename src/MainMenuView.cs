@@ -61,9 +61,8 @@ public class MainMenuView : MonoBehaviour
             AudioManager.m_isStop = true;
         }
         AudioManager.SetBGMVolume(100);
-        // Random.value times 3, truncated, plus 1. For example, 0.5 gives 1 + 1 = 2, so "bgm2"
-        // plays.
-        int ind = (int)(UnityEngine.Random.value * 3) + 1;
+        // One of "bgm1" to "bgm3" plays, picked at random.
+        int ind = UnityEngine.Random.Range(1, 4);
         AudioManager.PlayBGM("bgm" + ind);
     }
 
@@ -121,7 +120,7 @@ public class MainMenuView : MonoBehaviour
             });
             changeView();
             AudioManager.StopBGM();
-            int ind = (int)(UnityEngine.Random.value * 3) + 1;
+            int ind = UnityEngine.Random.Range(1, 4);
             AudioManager.PlayBGM("bgm" + ind);
         }
         else

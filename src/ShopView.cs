@@ -163,13 +163,14 @@ public class ShopView : MonoBehaviour
 
     public void buyInd(int ind)
     {
-        // Only the first callback changes any state, by marking skin ind as unlocked. The other
-        // two callbacks are empty.
+        // Only the first callback changes any state, by marking skin ind as unlocked and showing
+        // it in its slot. The other two callbacks are empty.
         ControlsBase<AdControl>.Instance.ShowRwAd("3", () =>
             {
                 ControlsBase<AndroidControl>.Instance.CallAndroidUseToolsFunc("UseTools", "场景激励" + ind);
                 GameManager.Instance.m_UserInfo.m_skinInfos[ind] = 1;
                 GameManager.Instance.OnPause();
+                initInd();
 
             }, () =>
             {

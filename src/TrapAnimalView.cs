@@ -30,27 +30,27 @@ public class TrapAnimalView : MonoBehaviour
     {
         if (m_ind == 0)
         {
-            m_Animator.name = m_aniName_1[0];
+            m_Animator.Play(m_aniName_1[0]);
         }
         else if (m_ind == 1)
         {
-            m_Animator.name = m_aniName_2[0];
+            m_Animator.Play(m_aniName_2[0]);
         }
         else if (m_ind == 2)
         {
-            m_Animator.name = m_aniName_3[0];
+            m_Animator.Play(m_aniName_3[0]);
         }
         else if (m_ind == 3)
         {
-            m_Animator.name = m_aniName_4[0];
+            m_Animator.Play(m_aniName_4[0]);
         }
         else if (m_ind == 4)
         {
-            m_Animator.name = m_aniName_5[0];
+            m_Animator.Play(m_aniName_5[0]);
         }
         else if (m_ind == 5)
         {
-            m_Animator.name = m_aniName_6[0];
+            m_Animator.Play(m_aniName_6[0]);
         }
         m_Animator.speed = 1;
     }
@@ -65,27 +65,27 @@ public class TrapAnimalView : MonoBehaviour
     {
         if (m_ind == 0)
         {
-            m_Animator.name = m_aniName_1[1];
+            m_Animator.Play(m_aniName_1[1]);
         }
         else if (m_ind == 1)
         {
-            m_Animator.name = m_aniName_2[1];
+            m_Animator.Play(m_aniName_2[1]);
         }
         else if (m_ind == 2)
         {
-            m_Animator.name = m_aniName_3[1];
+            m_Animator.Play(m_aniName_3[1]);
         }
         else if (m_ind == 3)
         {
-            m_Animator.name = m_aniName_4[1];
+            m_Animator.Play(m_aniName_4[1]);
         }
         else if (m_ind == 4)
         {
-            m_Animator.name = m_aniName_5[1];
+            m_Animator.Play(m_aniName_5[1]);
         }
         else if (m_ind == 5)
         {
-            m_Animator.name = m_aniName_6[1];
+            m_Animator.Play(m_aniName_6[1]);
         }
         m_Animator.speed = 1;
     }

@@ -133,8 +133,8 @@ public class TrapGroupView : MonoBehaviour
         // each.
         if(m_tool1pval >= 100)
         {
-            int tmpfloorind = (int)(UnityEngine.Random.value * 6);
-            int tmptrapInd = (int)(UnityEngine.Random.value * 12);
+            int tmpfloorind = UnityEngine.Random.Range(0, 6);
+            int tmptrapInd = UnityEngine.Random.Range(0, 12);
             // addTool still checks the remaining count, so a count of 0 places nothing.
             addTool(1, m_floors[tmpfloorind].GetComponentsInChildren<TrapView>()[tmptrapInd]);
 
@@ -143,8 +143,8 @@ public class TrapGroupView : MonoBehaviour
 
         if (m_tool2pval >= 100)
         {
-            int tmpfloorind = (int)(UnityEngine.Random.value * 6);
-            int tmptrapInd = (int)(UnityEngine.Random.value * 12);
+            int tmpfloorind = UnityEngine.Random.Range(0, 6);
+            int tmptrapInd = UnityEngine.Random.Range(0, 12);
             addTool(2, m_floors[tmpfloorind].GetComponentsInChildren<TrapView>()[tmptrapInd]);
         }
 
@@ -256,9 +256,7 @@ public class TrapGroupView : MonoBehaviour
         }
         else if(tmprp == 2)
         {
-            // The step here is 18 degrees per floor while initTrap uses 15, so added floors do not
-            // continue the initial twist evenly.
-            trap.transform.localRotation = Quaternion.Euler(0, 18 * m_floorNums, 0);
+            trap.transform.localRotation = Quaternion.Euler(0, 15 * m_floorNums, 0);
         }
         else if(tmprp == 3)
         {
@@ -314,7 +312,7 @@ public class TrapGroupView : MonoBehaviour
                 int tmp = (int)(UnityEngine.Random.value * 100);
                 if(tmp <= m_tool1pval)
                 {
-                    int tmpind = (int)(UnityEngine.Random.value * tmptrap.Length);
+                    int tmpind = UnityEngine.Random.Range(0, tmptrap.Length);
                     addTool(1, tmptrap[tmpind]);
                 }
             }
@@ -324,7 +322,7 @@ public class TrapGroupView : MonoBehaviour
                 int tmp = (int)(UnityEngine.Random.value * 100);
                 if (tmp <= m_tool2pval)
                 {
-                    int tmpind = (int)(UnityEngine.Random.value * tmptrap.Length);
+                    int tmpind = UnityEngine.Random.Range(0, tmptrap.Length);
                     addTool(2, tmptrap[tmpind]);
                 }
             }
@@ -412,7 +410,7 @@ public class TrapGroupView : MonoBehaviour
 
         if (m_indList.Count >0)
         {
-            tmpret = m_indList[(int)(UnityEngine.Random.value * m_indList.Count)];
+            tmpret = m_indList[UnityEngine.Random.Range(0, m_indList.Count)];
         }
 
         return tmpret;

@@ -111,6 +111,11 @@ public class TrapView : MonoBehaviour
         seq.AppendInterval(0.5f);
         seq.AppendCallback(() =>
         {
+            // A block broken or cleared meanwhile gets no new model.
+            if (this == null)
+            {
+                return;
+            }
             GameObject tmptrap = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/MainGame/" + TrapNames[tmpInd]));
             tmptrap.transform.SetParent(this.transform);
             tmptrap.transform.localPosition = Vector3.zero;
@@ -195,14 +200,14 @@ public class TrapView : MonoBehaviour
     }
 
     /// <summary>
-    /// Breaks this block and spreads to touching blocks of colour ind; num counts breaks in the
-    /// chain.
+    /// Breaks this block and spreads to touching blocks of colour ind; num counts the breaks in
+    /// the chain so far, and the count after this block's spread is returned.
     /// </summary>
-    public void search(int ind, int num)
+    public int search(int ind, int num)
     {
         // m_isDel stops a block from breaking twice when several neighbours reach it.
         if (m_isDel || m_colorInd != ind || this.transform == null || !m_isInit)
-            return;
+            return num;
 
         if(m_toolInd == 1)
         {
@@ -240,13 +245,14 @@ public class TrapView : MonoBehaviour
         ControlsBase<AndroidControl>.Instance.PlayShock(50);
         MainMenuView.m_this.m_MainGameView.addScore(1);
         string tmpstr = "Prefab/fx/featherblast";
+        num++;
         // Limits feathers to the first 4 breaks of a chain and every 4th after that, e.g. breaks 1
         // to 4, 8, 12.
         if (num <= 4 || num % 4 == 0)
         {
             GameObject trap = GameObject.Instantiate(ResourcesLoad.Load<GameObject>(tmpstr));
             trap.transform.SetParent(MainMenuView.m_this.m_MainGameView.m_effBg);
-            trap.transform.localPosition = this.transform.localPosition;
+            trap.transform.position = this.transform.position;
             trap.transform.localScale = new Vector3(1, 1, 1);
             float x = Random.value * 360;
             float y = Random.value * 360;
@@ -262,15 +268,15 @@ public class TrapView : MonoBehaviour
             });
         }
 
-        // Recursion depth grows with the chain length; each neighbour raises num by one.
+        // Recursion depth grows with the chain length; each break raises num by one.
         for (int i=0;i < m_list.Count;i++)
         {
             if(m_list[i] != null)
             {
-                num++;
-                m_list[i].search(ind,num);
+                num = m_list[i].search(ind,num);
             }
         }
+        return num;
     }
 
     public void setTest(bool isStart)

@@ -31,7 +31,7 @@ public class WinView : MonoBehaviour
         Invoke("showBtn", 1);
 
         // Picks reward tool 0 or 1 with equal chance; clickReward grants it.
-        m_ind = (int)(Random.value * 2);
+        m_ind = Random.Range(0, 2);
 
         if(m_ind== 0)
         {

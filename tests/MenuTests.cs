@@ -108,6 +108,7 @@ public class MenuTests
         AndroidJavaObject.adsReady = true;
         Assert.Contains("showRwAd(3)", Game.android(() => Game.cmd("click ShopView.buyInd 2")));
         Assert.Equal(1, new GameManager().m_UserInfo.m_skinInfos[2]);
+        Assert.True(shop.m_slting3.gameObject.activeSelf);
 
         Game.cmd("click ShopView.selectInd 2");
         Assert.Equal(2, GameManager.Instance.m_UserInfo.m_skinInd);

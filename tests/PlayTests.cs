@@ -28,6 +28,10 @@ public class PlayTests
         Assert.Equal(2, game.m_ballBg.GetComponentsInChildren<BallView>().Length);
         Assert.Equal("20", game.m_ballNumTxt.text);
         Assert.True(game.m_ballNumTxt.gameObject.activeInHierarchy);
+        Animator animal = Program.liveBlocks().First(b => b.getColor() == game.m_ballInd).m_TrapAnimalView.m_Animator;
+        Assert.True(animal.GetCurrentAnimatorStateInfo(0).IsName("Idle"));
+        animal.GetComponent<TrapAnimalView>().doHit();
+        Assert.True(animal.GetCurrentAnimatorStateInfo(0).IsName("Hit"));
         Host.Run(0.5f);
         Assert.Equal(-60, game.m_backBtn.localPosition.y);
         Assert.Equal(200, game.m_btnTool1.transform.localPosition.y);
@@ -143,6 +147,15 @@ public class PlayTests
         Host.Run(0.5f);
         Assert.Equal(colour, block.getColor());
         Assert.Equal(colour, block.m_TrapAnimalView.m_ind);
+
+        // A block broken before its new model comes gets none.
+        block = Program.liveBlocks()[Play.find(b => b.getColor() != game.m_ballInd)];
+        Play.shootAt(Program.liveBlocks().IndexOf(block));
+        Host.Run(0.35f);
+        Game.cmd("click MainGameView.clickColorTool");
+        Play.shootAt(Program.liveBlocks().IndexOf(block));
+        Host.Run(0.5f);
+        Assert.All(Host.Find<TrapAnimalView>(), a => Assert.NotNull(a.GetComponentInParent<TrapView>()));
     }
 
     [Fact]
@@ -177,7 +190,11 @@ public class PlayTests
     [Fact]
     public void theBombIsFreeThenNeedsAnAdAndItsHitRemovesTheBlock()
     {
-        MainGameView game = Game.play();
+        MainGameView game = Game.menu().m_MainGameView;
+        Game.cmd("click MainMenuView.clickStartMissGame");
+        Game.cmd("click MainGameView.clickConTool");
+        Assert.Equal(1, GameManager.Instance.m_UserInfo.m_tool1Nums);
+        Host.Run(1);
         Game.cmd("click MainGameView.clickConTool");
         Assert.Equal(0, new GameManager().m_UserInfo.m_tool1Nums);
         Assert.True(game.getBallObj().GetComponentInChildren<BallView>().m_isBump);
@@ -199,7 +216,11 @@ public class PlayTests
     [Fact]
     public void theRainbowGivesFiveSecondsOfFreeBallsThatClearAChain()
     {
-        MainGameView game = Game.play();
+        MainGameView game = Game.menu().m_MainGameView;
+        Game.cmd("click MainMenuView.clickStartMissGame");
+        Game.cmd("click MainGameView.clickColorTool");
+        Assert.Equal(1, GameManager.Instance.m_UserInfo.m_tool2Nums);
+        Host.Run(1);
         Game.cmd("click MainGameView.clickColorTool");
         Assert.True(game.m_rEndImg.gameObject.activeSelf);
         Assert.True(game.getBallObj().GetComponentInChildren<BallView>().m_isColor);

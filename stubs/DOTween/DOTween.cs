@@ -240,6 +240,14 @@ namespace DG.Tweening
         }
     }
 
+    public static class TweenExtensions
+    {
+        public static void Kill(this Tween t)
+        {
+            DOTween.s_tweens.Remove(t);
+        }
+    }
+
     public static class TweenSettingsExtensions
     {
         public static T SetEase<T>(this T t, Ease ease) where T : Tween
@@ -319,6 +327,11 @@ namespace DG.Tweening
                 float arc = t >= 1 ? 0 : jumpPower * 4 * s * (1 - s);
                 target.localPosition = Vector3.Lerp(from, endValue, t) + new Vector3(0, arc, 0);
             });
+        }
+
+        public static void DOKill(this Component target)
+        {
+            DOTween.s_tweens.RemoveAll(t => ReferenceEquals(t.m_target, target));
         }
 
         public static void DOPause(this Transform target)

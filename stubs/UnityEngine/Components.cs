@@ -37,6 +37,21 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public float speed = 1;
+        string m_state;
+
+        public void Play(string stateName)
+        {
+            m_state = stateName;
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { m_name = m_state };
+    }
+
+    public struct AnimatorStateInfo
+    {
+        internal string m_name;
+
+        public bool IsName(string name) => m_name == name;
     }
 
     public class ParticleSystem : Component

@@ -395,6 +395,9 @@ namespace UnityEngine
 
         public static float value => (float)s_random.NextDouble();
 
+        // An int from min up to but not including max.
+        public static int Range(int min, int max) => s_random.Next(min, max);
+
         public static void InitState(int seed)
         {
             s_random = new System.Random(seed);
