@@ -118,7 +118,7 @@ public class BallView : MonoBehaviour {
                 AudioManager.PlayEffectAudio("tnt", false);
                 GameObject tagGo = collider.gameObject;
                 //播放爆炸特效，应该用方块当前位置		
-                GameObject effGo = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Effect_Prefab/Prefab/BombEff")) as GameObject;
+                GameObject effGo = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Effect_Prefab/Prefab/BombEff"));
                 effGo.transform.SetParent(MainMenuView.m_this.m_MainGameView.m_effBg);
                 effGo.transform.position = transform.position;
                 effGo.transform.rotation = Quaternion.Euler(0,MainMenuView.m_this.m_MainGameView.m_cameraBg.rotation.eulerAngles.y,0);

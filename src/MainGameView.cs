@@ -564,7 +564,7 @@ public class MainGameView : MonoBehaviour
         {
             int inds = UnityEngine.Random.Range(0, AppConst.m_TrapInfo.Length);
             perfabStr = AppConst.m_TrapInfo[inds].m_ptname;
-            trapInd = (int)inds;
+            trapInd = inds;
         }
 
     GameObject traptemp = Instantiate(ResourcesLoad.Load<GameObject>("Prefab/MainGame/" + perfabStr));
@@ -658,7 +658,7 @@ public class MainGameView : MonoBehaviour
 
         // A next ball is shown only while at least one ball remains after this one. When it is
         // absent, changeBall does nothing.
-        if (GameManager.Instance.m_ballNum - 0 > 0)
+        if (GameManager.Instance.m_ballNum > 0)
         {
             GameObject ball_02 = Instantiate(ResourcesLoad.Load<GameObject>("Prefab/Ball/bullet_01"));
             ball_02.transform.SetParent(m_ballBg);

@@ -36,10 +36,8 @@ public class TrapGroupView : MonoBehaviour
 
         // m_trapInd picks the entry in AppConst.m_TrapInfo; its name is a '|'-separated list of
         // floor prefab names used in rotation.
-        int tmpind = m_trapInd;
-        int tmprp = AppConst.m_TrapInfo[tmpind].m_rotatp;
-        string tmpname = AppConst.m_TrapInfo[tmpind].m_name;
-        int tmpnum = AppConst.m_TrapInfo[tmpind].m_num;
+        int tmprp = AppConst.m_TrapInfo[m_trapInd].m_rotatp;
+        string tmpname = AppConst.m_TrapInfo[m_trapInd].m_name;
 
         string[] tmparr = tmpname.Split('|');
         for (int i = 0; i < tmparr.Length; i++)
@@ -94,7 +92,7 @@ public class TrapGroupView : MonoBehaviour
             }
             GameObject trap = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/MainGame/" + tmpname1));
             trap.transform.SetParent(m_trapBg);
-            trap.transform.localPosition = new Vector3(0, tmpy - 4.5f * (float)i, 0);
+            trap.transform.localPosition = new Vector3(0, tmpy - 4.5f * i, 0);
             trap.transform.localScale = new Vector3(1,1,1);
             trap.transform.localEulerAngles = Vector3.zero;
             m_floors.Add(trap.GetComponent<TrapfloorView>());
@@ -158,7 +156,7 @@ public class TrapGroupView : MonoBehaviour
             tmptrap[i].GetComponent<Rigidbody>().isKinematic = true;
             tmptrap[i].GetComponent<Rigidbody>().useGravity = false;
             // initColor(true) leaves the block visible; hidden floors are handled later by addEnd.
-            tmptrap[i].gameObject.GetComponent<TrapView>().initColor(true);
+            tmptrap[i].initColor(true);
 
             arr[tmptrap[i].getColor()]++;
         }
@@ -173,7 +171,7 @@ public class TrapGroupView : MonoBehaviour
             TrapView[] tmptrap = m_floors[i].GetComponentsInChildren<TrapView>();
             foreach (TrapView tmp in tmptrap)
             {
-                tmp.gameObject.GetComponent<TrapView>().initColor(false);
+                tmp.initColor(false);
             }
         }
 
@@ -217,13 +215,10 @@ public class TrapGroupView : MonoBehaviour
         {
             return;
         }
-        string tmpname = "trapGroupA";
-        int tmpind = m_trapInd;
-        int tmprp = AppConst.m_TrapInfo[tmpind].m_rotatp;
-        int tmpnum = AppConst.m_TrapInfo[tmpind].m_num;
+        int tmprp = AppConst.m_TrapInfo[m_trapInd].m_rotatp;
 
 
-        tmpname = m_trapName[m_trapNameInd];
+        string tmpname = m_trapName[m_trapNameInd];
         m_trapNameInd++;
         if (m_trapNameInd >= m_trapName.Count)
         {
@@ -240,7 +235,7 @@ public class TrapGroupView : MonoBehaviour
         trap.transform.SetParent(m_trapBg);
         // Uses m_floorNums before incrementing, so the new floor lands exactly one step below the
         // last one.
-        trap.transform.localPosition = new Vector3(0, tmpy - 4.5f * (float)m_floorNums, 0);
+        trap.transform.localPosition = new Vector3(0, tmpy - 4.5f * m_floorNums, 0);
         trap.transform.localScale = new Vector3(1, 1, 1);
 
         m_floors.Add(trap.GetComponent<TrapfloorView>());
@@ -269,7 +264,7 @@ public class TrapGroupView : MonoBehaviour
             tmptrap[i].init();
             tmptrap[i].m_TrapGroupView = this;
             // New floors start hidden; changeColor shows them when their turn comes.
-            tmptrap[i].gameObject.GetComponent<TrapView>().initColor(false);
+            tmptrap[i].initColor(false);
 
         }
        
@@ -282,7 +277,7 @@ public class TrapGroupView : MonoBehaviour
             TrapView[] tmptrap = this.gameObject.GetComponentsInChildren<TrapView>();
             for (int i = 0; i < tmptrap.Length; i++)
             {
-                tmptrap[i].gameObject.GetComponent<TrapView>().setTest(true);
+                tmptrap[i].setTest(true);
             }
         }
     }
@@ -332,7 +327,7 @@ public class TrapGroupView : MonoBehaviour
                 tmptrap[i].m_TrapGroupView = this;
                 tmptrap[i].GetComponent<Rigidbody>().isKinematic = false;
                 tmptrap[i].GetComponent<Rigidbody>().useGravity = true;
-                tmptrap[i].gameObject.GetComponent<TrapView>().setTp(false);
+                tmptrap[i].setTp(false);
                 tmptrap[i].GetComponent<Rigidbody>().constraints = RigidbodyConstraints.None;
                 tmptrap[i].GetComponent<Rigidbody>().useGravity = true;
                 tmptrap[i].GetComponent<Rigidbody>().isKinematic = false;
@@ -343,7 +338,7 @@ public class TrapGroupView : MonoBehaviour
 
                 if (AppConst.m_isTest)
                 {
-                    tmptrap[i].gameObject.GetComponent<TrapView>().setTest(false);
+                    tmptrap[i].setTest(false);
                 }
             }
         }

@@ -102,7 +102,6 @@ public class TrapView : MonoBehaviour
             m_TrapAnimalView = null;
         }
 
-        int tmpInd = ind;
         GameObject trap = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/fx/changecolor"));
         trap.transform.SetParent(MainMenuView.m_this.m_MainGameView.m_effBg);
         trap.transform.position = this.transform.position;
@@ -116,13 +115,13 @@ public class TrapView : MonoBehaviour
             {
                 return;
             }
-            GameObject tmptrap = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/MainGame/" + TrapNames[tmpInd]));
+            GameObject tmptrap = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/MainGame/" + TrapNames[ind]));
             tmptrap.transform.SetParent(this.transform);
             tmptrap.transform.localPosition = Vector3.zero;
             tmptrap.transform.localEulerAngles = Vector3.zero;
             tmptrap.transform.localScale = Vector3.one;
             m_TrapAnimalView = tmptrap.GetComponent<TrapAnimalView>();
-            m_colorInd = tmpInd;
+            m_colorInd = ind;
             m_TrapAnimalView.doStop();
             setTp(false);
             return;
@@ -183,7 +182,7 @@ public class TrapView : MonoBehaviour
     {
         GameObject trap = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/fx/LightningStrike"));
         trap.transform.SetParent(MainMenuView.m_this.m_MainGameView.m_effBg);
-        trap.transform.position = new Vector3(this.transform.position.x, this.transform.position.y, this.transform.position.z);
+        trap.transform.position = this.transform.position;
         trap.transform.localScale = new Vector3(5, 5, 5);
         trap.transform.rotation = Quaternion.Euler(this.transform.rotation.eulerAngles.x, this.transform.rotation.eulerAngles.y + 90, this.transform.rotation.eulerAngles.z);
         Sequence seq = DOTween.Sequence();
@@ -244,13 +243,12 @@ public class TrapView : MonoBehaviour
         MainMenuView.m_this.m_MainGameView.breakTrap(m_colorInd);
         ControlsBase<AndroidControl>.Instance.PlayShock(50);
         MainMenuView.m_this.m_MainGameView.addScore(1);
-        string tmpstr = "Prefab/fx/featherblast";
         num++;
         // Limits feathers to the first 4 breaks of a chain and every 4th after that, e.g. breaks 1
         // to 4, 8, 12.
         if (num <= 4 || num % 4 == 0)
         {
-            GameObject trap = GameObject.Instantiate(ResourcesLoad.Load<GameObject>(tmpstr));
+            GameObject trap = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/fx/featherblast"));
             trap.transform.SetParent(MainMenuView.m_this.m_MainGameView.m_effBg);
             trap.transform.position = this.transform.position;
             trap.transform.localScale = new Vector3(1, 1, 1);

@@ -106,7 +106,7 @@ public class UICustomTextGradient : BaseMeshEffect
             // on to topColor; with center 0.25 and time 0.125 the first lerp runs at 0.5.
             if (time < center)
             {
-                color = Color32.Lerp(bottomColor, cc, time / (center - 0.0f));
+                color = Color32.Lerp(bottomColor, cc, time / center);
             }
             else
             {
