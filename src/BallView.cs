@@ -193,7 +193,7 @@ public class BallView : MonoBehaviour {
                         AudioManager.PlayEffectAudio("change", false);
                     }
 
-                    collider.gameObject.GetComponentInParent<TrapView>().changeCcolor(m_colorInd);
+                    collider.gameObject.GetComponentInParent<TrapView>().changeColor(m_colorInd);
                     gameObject.GetComponent<SphereCollider>().isTrigger = true;
                     transform.SetParent(null);
                     Destroy(this.gameObject);

@@ -17,16 +17,16 @@ public class LoadView : MonoBehaviour
 		// 5秒后开始载入其他场景
 		if (this.m_deltaTime >= 5f)
 		{
-			// The scene load starts once, at 5 s; m_IsTOver stops the 8 s branch from loading it a
-			// second time.
+			// The scene load starts once, at 5 s; m_IsSceneLoad stops the 8 s branch from loading
+			// it a second time.
 			if (!this.m_IsOver)
 			{
 				this.m_IsOver = true;
 
 				/* 开始载入“MainGame”场景 */
-				if (!m_IsTOver)
+				if (!m_IsSceneLoad)
 				{
-					m_IsTOver = true;
+					m_IsSceneLoad = true;
 
 					Singleton<SceneManager>.Instance.LoadSceneAsync("MainGame");
 				}
@@ -35,9 +35,9 @@ public class LoadView : MonoBehaviour
 			{
 				if (this.m_deltaTime >= 8f)
 				{
-					if (!m_IsTOver)
+					if (!m_IsSceneLoad)
 					{
-						m_IsTOver = true;
+						m_IsSceneLoad = true;
 						
 						Singleton<SceneManager>.Instance.LoadSceneAsync("MainGame");
 					}
@@ -66,7 +66,7 @@ public class LoadView : MonoBehaviour
 
 	private bool m_IsOver;
 
-	private bool m_IsTOver;
+	private bool m_IsSceneLoad;
 
 	private float m_deltaTime;
 

@@ -475,13 +475,13 @@ public class MainGameView : MonoBehaviour
                    sucEff.transform.localScale = new Vector3(2.5f, 2.5f, 2.5f);
                    // Every rigidbody within 100 units of a point 2 units below the blast gets the
                    // explosion force, which scatters the trap pieces.
-                   Collider[] array = Physics.OverlapSphere(new Vector3(sucEff.transform.position.x, sucEff.transform.position.y - 2f, sucEff.transform.position.z) , 100f);
-                   foreach (Collider collider in array)
+                   Collider[] colliders = Physics.OverlapSphere(new Vector3(sucEff.transform.position.x, sucEff.transform.position.y - 2f, sucEff.transform.position.z) , 100f);
+                   foreach (Collider collider in colliders)
                    {
-                       Rigidbody component = collider.GetComponent<Rigidbody>();
-                       if (component != null)
+                       Rigidbody rigidbody = collider.GetComponent<Rigidbody>();
+                       if (rigidbody != null)
                        {
-                           component.AddExplosionForce(4500f, new Vector3(sucEff.transform.position.x, sucEff.transform.position.y - 2f, sucEff.transform.position.z) , 100f);
+                           rigidbody.AddExplosionForce(4500f, new Vector3(sucEff.transform.position.x, sucEff.transform.position.y - 2f, sucEff.transform.position.z) , 100f);
                        }
                    }
 
@@ -551,23 +551,23 @@ public class MainGameView : MonoBehaviour
 
     void doAdd()
     {
-        string perfabStr = "TrapGroup_a1";
+        string prefabStr = "TrapGroup_a1";
         int trapInd = 0;
         // The first five missions always use the first trap layout, with trapInd 1. Later missions
         // pick a layout at random.
         if (Util.Singleton<GameManager>.Instance.m_missionInd < 5)
         {
-            perfabStr = AppConst.m_TrapInfo[0].m_ptname;
+            prefabStr = AppConst.m_TrapInfo[0].m_ptname;
             trapInd = 1;
         }
         else
         {
             int inds = UnityEngine.Random.Range(0, AppConst.m_TrapInfo.Length);
-            perfabStr = AppConst.m_TrapInfo[inds].m_ptname;
+            prefabStr = AppConst.m_TrapInfo[inds].m_ptname;
             trapInd = inds;
         }
 
-    GameObject traptemp = Instantiate(ResourcesLoad.Load<GameObject>("Prefab/MainGame/" + perfabStr));
+    GameObject traptemp = Instantiate(ResourcesLoad.Load<GameObject>("Prefab/MainGame/" + prefabStr));
         traptemp.transform.SetParent(m_trapBg);
         traptemp.transform.localPosition = new Vector3(0, -10, 0);
         traptemp.transform.localScale = new Vector3(1, 1, 1);
@@ -1130,11 +1130,11 @@ public class MainGameView : MonoBehaviour
         float scw_ = xlen / 720;
         float sch_ = ylen / 1280;
 
-        Vector3 z = Input.mousePosition;
+        Vector3 mousePos = Input.mousePosition;
         // This maps the touch offset from screen centre into play-area units, so each axis spans
         // -len/2..+len/2. For example, a tap at the right screen edge gives moveX_ = xlen/2.
-        float moveX_ = (z.x - scw / 2) * (xlen / scw);
-        float moveY_ = (z.y - sch / 2) * (ylen / sch);
+        float moveX_ = (mousePos.x - scw / 2) * (xlen / scw);
+        float moveY_ = (mousePos.y - sch / 2) * (ylen / sch);
 
         float yMax = 9.5f;
         float xMax = 0;
@@ -1224,8 +1224,8 @@ public class MainGameView : MonoBehaviour
 
     public void onTouchEnter()
     {
-        Vector3 z = Input.mousePosition;
-        m_touchSPos = z;
+        Vector3 mousePos = Input.mousePosition;
+        m_touchSPos = mousePos;
         m_isMove = false;
         // The current yaw is saved, and any idle spin of the rig is paused, so the drag starts
         // from where the rig is now.
@@ -1239,8 +1239,8 @@ public class MainGameView : MonoBehaviour
 
     public void onTouchMove()
     {
-        Vector3 z = Input.mousePosition;
-        Vector3 movePos = z - m_touchSPos;
+        Vector3 mousePos = Input.mousePosition;
+        Vector3 movePos = mousePos - m_touchSPos;
 
         // A drag counts as a rotation only after moving more than 20 px sideways. Below that, the
         // release is treated as a shot in onTouchClick.
@@ -1323,16 +1323,16 @@ public class MainGameView : MonoBehaviour
 
         m_txtSeq = sequence;
 
-        GameObject ball_02 = Instantiate(ResourcesLoad.Load<GameObject>("Prefab/scoreEff"));
-        ball_02.transform.SetParent(m_missscoreTxtBg);
+        GameObject scoreEff = Instantiate(ResourcesLoad.Load<GameObject>("Prefab/scoreEff"));
+        scoreEff.transform.SetParent(m_missscoreTxtBg);
         // The popup is placed at a random spot, x in -100..99 and y in 0..29, around the score
         // label.
         int val = (int)(Random.value * 200) - 100;
         int val2 = (int)(Random.value * 30);
-        ball_02.transform.localPosition = new Vector3(val, val2, 0);
-        ball_02.transform.localScale = new Vector3(1, 1, 1);
-        ball_02.transform.localEulerAngles = Vector3.zero;
-        ball_02.GetComponent<ScoreTxtView>().showView(1);
+        scoreEff.transform.localPosition = new Vector3(val, val2, 0);
+        scoreEff.transform.localScale = new Vector3(1, 1, 1);
+        scoreEff.transform.localEulerAngles = Vector3.zero;
+        scoreEff.GetComponent<ScoreTxtView>().showView(1);
     }
 
     public void addScore(int tp)

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
-using System.Security.Cryptography;
 using System;
 using UnityEngine.UI;
 /// <summary>

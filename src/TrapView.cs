@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
-using System.Security.Cryptography;
 
 /// <summary>
 /// One block: holds its colour, optional tool, and the neighbouring blocks it touches, and breaks
@@ -73,19 +72,19 @@ public class TrapView : MonoBehaviour
         m_toolInd = ind;
         if(m_toolInd == 1)
         {
-            GameObject trap = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/fx/fire"));
-            trap.transform.SetParent(this.transform);
-            trap.transform.localPosition = Vector3.zero;
-            trap.transform.localEulerAngles = Vector3.zero;
-            trap.transform.localScale = Vector3.one;
+            GameObject eff = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/fx/fire"));
+            eff.transform.SetParent(this.transform);
+            eff.transform.localPosition = Vector3.zero;
+            eff.transform.localEulerAngles = Vector3.zero;
+            eff.transform.localScale = Vector3.one;
         }
         else if(m_toolInd == 2)
         {
-            GameObject trap = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/fx/lighting"));
-            trap.transform.SetParent(this.transform);
-            trap.transform.localPosition = Vector3.zero;
-            trap.transform.localEulerAngles = Vector3.zero;
-            trap.transform.localScale = Vector3.one;
+            GameObject eff = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/fx/lighting"));
+            eff.transform.SetParent(this.transform);
+            eff.transform.localPosition = Vector3.zero;
+            eff.transform.localEulerAngles = Vector3.zero;
+            eff.transform.localScale = Vector3.one;
         }
     }
 
@@ -93,7 +92,7 @@ public class TrapView : MonoBehaviour
     /// Swaps the visible model after 0.5 s and removes the effect after a further 1.5 s; getColor
     /// keeps the old colour until the swap.
     /// </summary>
-    public void changeCcolor(int ind)
+    public void changeColor(int ind)
     {
         if(m_TrapAnimalView != null)
         {
@@ -102,10 +101,10 @@ public class TrapView : MonoBehaviour
             m_TrapAnimalView = null;
         }
 
-        GameObject trap = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/fx/changecolor"));
-        trap.transform.SetParent(MainMenuView.m_this.m_MainGameView.m_effBg);
-        trap.transform.position = this.transform.position;
-        trap.transform.localScale = new Vector3(2.2f, 2.2f, 2.2f);
+        GameObject eff = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/fx/changecolor"));
+        eff.transform.SetParent(MainMenuView.m_this.m_MainGameView.m_effBg);
+        eff.transform.position = this.transform.position;
+        eff.transform.localScale = new Vector3(2.2f, 2.2f, 2.2f);
         Sequence seq = DOTween.Sequence();
         seq.AppendInterval(0.5f);
         seq.AppendCallback(() =>
@@ -129,8 +128,8 @@ public class TrapView : MonoBehaviour
         seq.AppendInterval(1.5f);
         seq.AppendCallback(() =>
         {
-            trap.transform.SetParent(null);
-            GameObject.Destroy(trap);
+            eff.transform.SetParent(null);
+            GameObject.Destroy(eff);
             return;
         });
     }
@@ -180,17 +179,17 @@ public class TrapView : MonoBehaviour
     /// </summary>
     public void lightClear()
     {
-        GameObject trap = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/fx/LightningStrike"));
-        trap.transform.SetParent(MainMenuView.m_this.m_MainGameView.m_effBg);
-        trap.transform.position = this.transform.position;
-        trap.transform.localScale = new Vector3(5, 5, 5);
-        trap.transform.rotation = Quaternion.Euler(this.transform.rotation.eulerAngles.x, this.transform.rotation.eulerAngles.y + 90, this.transform.rotation.eulerAngles.z);
+        GameObject eff = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/fx/LightningStrike"));
+        eff.transform.SetParent(MainMenuView.m_this.m_MainGameView.m_effBg);
+        eff.transform.position = this.transform.position;
+        eff.transform.localScale = new Vector3(5, 5, 5);
+        eff.transform.rotation = Quaternion.Euler(this.transform.rotation.eulerAngles.x, this.transform.rotation.eulerAngles.y + 90, this.transform.rotation.eulerAngles.z);
         Sequence seq = DOTween.Sequence();
         seq.AppendInterval(1.5f);
         seq.AppendCallback(() =>
         {
-            trap.transform.SetParent(null);
-            GameObject.Destroy(trap);
+            eff.transform.SetParent(null);
+            GameObject.Destroy(eff);
             return;
         });
         m_isDel = true;
@@ -211,11 +210,11 @@ public class TrapView : MonoBehaviour
         if(m_toolInd == 1)
         {
             AudioManager.PlayEffectAudio("tnt");
-            GameObject trap = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Effect_Prefab/Prefab/BombEff"));
-            trap.transform.SetParent(MainMenuView.m_this.m_MainGameView.m_effBg);
+            GameObject eff = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Effect_Prefab/Prefab/BombEff"));
+            eff.transform.SetParent(MainMenuView.m_this.m_MainGameView.m_effBg);
 
-            trap.transform.position = this.transform.position;
-            trap.transform.rotation = Quaternion.Euler(0, MainMenuView.m_this.m_MainGameView.m_cameraBg.rotation.eulerAngles.y, 0);
+            eff.transform.position = this.transform.position;
+            eff.transform.rotation = Quaternion.Euler(0, MainMenuView.m_this.m_MainGameView.m_cameraBg.rotation.eulerAngles.y, 0);
 
             ControlsBase<AndroidControl>.Instance.PlayShock(100);
 
@@ -248,20 +247,20 @@ public class TrapView : MonoBehaviour
         // to 4, 8, 12.
         if (num <= 4 || num % 4 == 0)
         {
-            GameObject trap = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/fx/featherblast"));
-            trap.transform.SetParent(MainMenuView.m_this.m_MainGameView.m_effBg);
-            trap.transform.position = this.transform.position;
-            trap.transform.localScale = new Vector3(1, 1, 1);
+            GameObject eff = GameObject.Instantiate(ResourcesLoad.Load<GameObject>("Prefab/fx/featherblast"));
+            eff.transform.SetParent(MainMenuView.m_this.m_MainGameView.m_effBg);
+            eff.transform.position = this.transform.position;
+            eff.transform.localScale = new Vector3(1, 1, 1);
             float x = Random.value * 360;
             float y = Random.value * 360;
             float z = Random.value * 360;
-            trap.transform.localRotation = Quaternion.Euler(new Vector3(x, y,z));
+            eff.transform.localRotation = Quaternion.Euler(new Vector3(x, y,z));
             Sequence seq = DOTween.Sequence();
             seq.AppendInterval(3f);
             seq.AppendCallback(() =>
             {
-                trap.transform.SetParent(null);
-                GameObject.Destroy(trap);
+                eff.transform.SetParent(null);
+                GameObject.Destroy(eff);
                 return;
             });
         }

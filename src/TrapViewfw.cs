@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using System.Security.Cryptography;
 
 /// <summary>
 /// Trigger on a block that records touching blocks into the owning TrapView's neighbour list.

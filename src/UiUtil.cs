@@ -10,19 +10,18 @@ public class UiUtil : Singleton<UiUtil>
     /// </summary>
     public void ShowText(Transform tra, Vector3 pos, string txt, int size = 40)
     {
-        Color32 color = Color.white;
-        this.ShowText(tra, pos, txt, color, size);
+        this.ShowText(tra, pos, txt, Color.white, size);
     }
 
     public void ShowText(Transform tra, Vector3 pos, string txt, Color colorint, int size = 40)
     {
         // Each call creates a new ShowText prefab under tra, and this method never removes it.
-        GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(ResourcesLoad.Load<GameObject>("Prefab/Ui/ShowText"));
-        gameObject.transform.SetParent(tra);
-        gameObject.transform.position = pos;
-        gameObject.transform.localScale = Vector3.one;
-        gameObject.GetComponent<Text>().text = txt;
-        gameObject.GetComponent<Text>().fontSize = size;
-        gameObject.GetComponent<Text>().color = colorint;
+        GameObject txtGo = UnityEngine.Object.Instantiate<GameObject>(ResourcesLoad.Load<GameObject>("Prefab/Ui/ShowText"));
+        txtGo.transform.SetParent(tra);
+        txtGo.transform.position = pos;
+        txtGo.transform.localScale = Vector3.one;
+        txtGo.GetComponent<Text>().text = txt;
+        txtGo.GetComponent<Text>().fontSize = size;
+        txtGo.GetComponent<Text>().color = colorint;
     }
 }

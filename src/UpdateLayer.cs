@@ -9,9 +9,9 @@ public class UpdateLayer : MonoBehaviour
     private void Update()
     {
         // This runs every frame, so children added later also end up on m_layer.
-        foreach (Transform transform in base.GetComponentsInChildren<Transform>())
+        foreach (Transform child in base.GetComponentsInChildren<Transform>())
         {
-            transform.gameObject.layer = LayerMask.NameToLayer(this.m_layer);
+            child.gameObject.layer = LayerMask.NameToLayer(this.m_layer);
         }
     }
 

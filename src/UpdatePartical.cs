@@ -8,14 +8,14 @@ public class UpdatePartical : MonoBehaviour
 
     private void Update()
     {
-        foreach (Transform transform in base.GetComponentsInChildren<Transform>())
+        foreach (Transform child in base.GetComponentsInChildren<Transform>())
         {
             // Every frame, each child with a ParticleSystem is pinned to local (0, 0, -200) at
             // scale 5.
-            if (transform.GetComponent<ParticleSystem>() != null)
+            if (child.GetComponent<ParticleSystem>() != null)
             {
-                transform.localPosition = new Vector3(0f, 0f, -200f);
-                transform.localScale = new Vector3(5f, 5f, 5f);
+                child.localPosition = new Vector3(0f, 0f, -200f);
+                child.localScale = new Vector3(5f, 5f, 5f);
             }
         }
     }
