@@ -4,7 +4,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 18 to 22 and the rules of GameManager under them.
+/// Saved progress, tips, floating text, the text gradient, the layer and particle helpers, and
+/// the rules of GameManager under them.
 /// </summary>
 public class CoreTests
 {

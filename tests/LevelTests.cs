@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 13 to 17: tool blocks, floors, win, fail and back.
+/// Tool blocks, floors, win, fail and back.
 /// </summary>
 public class LevelTests
 {

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 1 to 5 and 23: loading, the main menu, settings, shop, rate panel and the ground.
+/// Loading, the main menu, settings, shop, rate panel and the ground.
 /// </summary>
 public class MenuTests
 {

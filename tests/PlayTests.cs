@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 6 to 12: starting a level, shooting, hits, turning, swapping and the two tools.
+/// Starting a level, shooting, hits, turning, swapping and the two tools.
 /// </summary>
 public class PlayTests
 {
